@@ -32,7 +32,7 @@ public class AppTests : App
     [InlineData("Abc abc", "Abc Abc", "-C")]
     [InlineData("__b a", "a __b", "-b")]
     [InlineData("a_c ab", "ab a_c", "-s")]
-    [InlineData("x_b y_a", "y_a x_b", "-1")]
+    [InlineData("w_x_b w_y_a", "w_y_a w_x_b", "-2")]
     [InlineData("xxb yya", "yya xxb", "+2")]
     [InlineData("b a", "b b", "+9")]
     public void SortsStdinUnderOptions(string input, string expected, params string[] args)
