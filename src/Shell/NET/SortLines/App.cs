@@ -94,7 +94,10 @@ public class App : CmdLineApp
             // sort.
             foreach (string fileName in ds.FileNames) 
             {
-                SortLines(FileLib.OpenTextFileForRead(fileName));
+                using (TextReader reader = FileLib.OpenTextFileForRead(fileName))
+                {
+                    SortLines(reader);
+                }
             }
         }
         else
